@@ -7,7 +7,6 @@
  */
 using NotWindowsStoreMetro.XamlTypeInfo;
 using System.Collections.Generic;
-using System.Runtime.InteropServices.WindowsRuntime;
 using Windows.ApplicationModel;
 using Windows.ApplicationModel.Activation;
 using Windows.Foundation;
@@ -15,10 +14,7 @@ using Windows.Foundation.Collections;
 using Windows.UI.Xaml;
 using Windows.UI.Xaml.Controls;
 using Windows.UI.Xaml.Data;
-using Windows.UI.Xaml.Input;
 using Windows.UI.Xaml.Markup;
-using Windows.UI.Xaml.Navigation;
-using Windows.UI.Xaml.Interop;
 
 namespace NotWindowsStoreMetro
 {

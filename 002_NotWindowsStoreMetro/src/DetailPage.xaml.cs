@@ -73,7 +73,7 @@ namespace NotWindowsStoreMetro
 
         private string GetFileName(HttpResponseMessage responseMsg)
         {
-            var header = responseMsg.Headers.GetValues("Content-Disposition").First();
+            var header = responseMsg.Content.Headers.GetValues("Content-Disposition").First();
 
             var data = header.Split(';')[1];
             string fileNamePart = data.Split('=')[1];
