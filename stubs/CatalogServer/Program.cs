@@ -12,13 +12,13 @@ foreach (var kind in new[] { "Appx", "Cer" })
     app.MapGet("/App/" + kind + "/{id}", (string id, HttpResponse response) =>
     {
         using var apps = JsonDocument.Parse(File.ReadAllText(catalog));
-        var name = apps.RootElement.EnumerateArray()
+        var file = apps.RootElement.EnumerateArray()
             .Where(a => a.GetProperty("AppId").ToString() == id && a.TryGetProperty(kind, out _))
-            .Select(a => a.GetProperty(kind).GetString()).FirstOrDefault();
-        if (name == null || !File.Exists(Path.Combine(folder, name)))
+            .Select(a => Path.Combine(folder, a.GetProperty(kind).GetString())).FirstOrDefault();
+        if (file == null || !File.Exists(file))
             return Results.NotFound();
-        response.Headers.ContentDisposition = "attachment; filename=" + name;
-        return Results.File(Path.Combine(folder, name), "application/octet-stream");
+        response.Headers.ContentDisposition = "attachment; filename=" + Path.GetFileName(file);
+        return Results.File(file, "application/octet-stream");
     });
 }
 
