@@ -19,10 +19,10 @@ namespace NotWindowsStoreMetro
 
             // A later save under the same name overwrites the earlier file.
             var file = await documents.CreateFileAsync(fileName + ".nwsapp", CreationCollisionOption.ReplaceExisting);
-            var stream = await file.OpenAsync(FileAccessMode.ReadWrite);
+            using var stream = await file.OpenAsync(FileAccessMode.ReadWrite);
 
-            var writeStream = stream.GetOutputStreamAt(0);
-            var writer = new DataWriter(writeStream);
+            using var writeStream = stream.GetOutputStreamAt(0);
+            using var writer = new DataWriter(writeStream);
             var buffer = new MemoryStream(data);
 
             var chunk = new byte[1 * 1024];

@@ -51,16 +51,16 @@ namespace NotWindowsStoreMetro
             {
                 var storeApp = (StoreApp)Item;
 
-                var httpClient = new HttpClient();
+                using var httpClient = new HttpClient();
                 httpClient.MaxResponseContentBufferSize = 100000000;
-                var responseMsg = await httpClient.GetAsync(new Uri(NotWindowsStoreDataSource.SourceUri, "App/Appx/" + storeApp.AppId));
+                using var responseMsg = await httpClient.GetAsync(new Uri(NotWindowsStoreDataSource.SourceUri, "App/Appx/" + storeApp.AppId));
                 var fileName = GetFileName(responseMsg);
                 await AppInstallerService.WriteFile(fileName, responseMsg.Content.ReadAsByteArray());
                 await AppInstallerService.WriteFile(fileName + ".ready", Encoding.UTF8.GetBytes("ready"));
 
-                responseMsg = await httpClient.GetAsync(new Uri(NotWindowsStoreDataSource.SourceUri, "App/Cer/" + storeApp.AppId));
-                fileName = GetFileName(responseMsg);
-                await AppInstallerService.WriteFile(fileName, responseMsg.Content.ReadAsByteArray());
+                using var certificateMsg = await httpClient.GetAsync(new Uri(NotWindowsStoreDataSource.SourceUri, "App/Cer/" + storeApp.AppId));
+                fileName = GetFileName(certificateMsg);
+                await AppInstallerService.WriteFile(fileName, certificateMsg.Content.ReadAsByteArray());
                 await AppInstallerService.WriteFile(fileName + ".ready", Encoding.UTF8.GetBytes("ready"));
                 button.Content = "Download Complete";
             }

@@ -29,8 +29,8 @@ namespace NotWindowsStoreMetro
             var notWindowsStoreData = new NotWindowsStoreDataSource();
             var result = new List<StoreCategory>();
 
-            var httpClient = new HttpClient();
-            var getResult = await httpClient.GetAsync(new Uri(SourceUri, "App"));
+            using var httpClient = new HttpClient();
+            using var getResult = await httpClient.GetAsync(new Uri(SourceUri, "App"));
             var text = getResult.Content.ReadAsString();
 
             var jsonData = new JsonArray(text).ToArray();

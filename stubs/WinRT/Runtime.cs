@@ -30,7 +30,7 @@ namespace Windows.Storage
 
     public class StorageFolder(string path)
     {
-        // Replaces the file; it stays open, and other processes may read, rename and delete it meanwhile.
+        // Replaces the file, open until its stream is disposed; other processes may read, rename and delete it meanwhile.
         public Task<StorageFile> CreateFileAsync(string desiredName, CreationCollisionOption options) => Task.FromResult(
             new StorageFile(new FileStream(Path.Combine(path, desiredName), FileMode.Create, FileAccess.ReadWrite, FileShare.ReadWrite | FileShare.Delete)));
     }
@@ -52,7 +52,7 @@ namespace Windows.Storage.Streams
         }
     }
 
-    public class DataWriter(Stream stream)
+    public class DataWriter(Stream stream) : IDisposable
     {
         private readonly MemoryStream _buffer = new();
         public void WriteBytes(byte[] value) => _buffer.Write(value);
@@ -64,6 +64,9 @@ namespace Windows.Storage.Streams
             _buffer.SetLength(0);
             return Task.FromResult(length);
         }
+
+        // Closes the stream that it writes to.
+        public void Dispose() => stream.Dispose();
     }
 }
 
