@@ -20,12 +20,12 @@ namespace NotWindowsStoreMetro
 
         public IEnumerator<object> GetEnumerator()
         {
-            return (IEnumerator<object>)_itemCollection.GetEnumerator();
+            return _itemCollection.GetEnumerator();
         }
 
         System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator()
         {
-            return (System.Collections.IEnumerator)GetEnumerator();
+            return GetEnumerator();
         }
 
         public StoreCategory()
