@@ -26,7 +26,6 @@ namespace NotWindowsStoreMetro
         /// <returns>An initialized List instance that represents the top-level groups that are parsed from the data.</returns>
         public async Task<List<StoreCategory>> GetStoreAppsGroupedByStoreCategories(Uri baseUri)
         {
-            var notWindowsStoreData = new NotWindowsStoreDataSource();
             var result = new List<StoreCategory>();
 
             using var httpClient = new HttpClient();
