@@ -32,9 +32,9 @@ namespace NotWindowsStoreMetro
             {
                 // The exact-size copy keeps stale bytes from a short final read out of the file;
                 // for example, 2500 bytes are written as 1024, 1024 and 452.
-                var q = new byte[read];
-                Array.Copy(chunk, 0, q, 0, read);
-                writer.WriteBytes(q);
+                var piece = new byte[read];
+                Array.Copy(chunk, 0, piece, 0, read);
+                writer.WriteBytes(piece);
             }
 
             // WriteBytes only buffers the bytes, and StoreAsync moves them into the stream before
