@@ -79,35 +79,35 @@ namespace NotWindowsStoreMetro
         {
             // Each call builds a new page rather than reusing the one on screen, so no page state
             // carries over between views.
-            var rootFrame = new GroupedCollectionPage();
+            var page = new GroupedCollectionPage();
 
-            // Place the frame in the current Window
-            Window.Current.Content = rootFrame;
+            // Place the page in the current Window
+            Window.Current.Content = page;
         }
 
         public static void ShowCollectionSummary(IEnumerable<object> collection)
         {
-            var rootFrame = new CollectionSummaryPage();
+            var page = new CollectionSummaryPage();
 
-            rootFrame.Items = collection;
+            page.Items = collection;
             // Both properties receive the same collection, so the summary page treats the whole
             // collection as its current item.
-            rootFrame.Item = collection;
+            page.Item = collection;
 
-            // Place the frame in the current Window
-            Window.Current.Content = rootFrame;
+            // Place the page in the current Window
+            Window.Current.Content = page;
         }
 
         public static void ShowDetail(IEnumerable<object> collection, object item)
         {
-            var rootFrame = new DetailPage();
+            var page = new DetailPage();
 
-            rootFrame.Items = collection;
+            page.Items = collection;
             // The item is passed as given; nothing here checks that it belongs to the collection.
-            rootFrame.Item = item;
+            page.Item = item;
 
-            // Place the frame in the current Window
-            Window.Current.Content = rootFrame;
+            // Place the page in the current Window
+            Window.Current.Content = page;
         }
 
         /// <summary>
